@@ -181,7 +181,7 @@ namespace SH_Image_Toolbox
             {
                 if (!Images[i].is_Tile_Null)
                 {
-                    if (Images[i].ImageHeader.Image_Direction == GM1Diretion.Left)
+                    if (Images[i].ImageHeader.Image_Direction == GM1Diretion.West)
                     {
                         leftmod = -14;
                     }

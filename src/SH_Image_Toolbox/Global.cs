@@ -23,11 +23,24 @@ namespace SH_Image_Toolbox {
       }
 
         public static Color DownGradeTo16BitColor(Color c) {
-            Bitmap bitma = new Bitmap(1, 1, PixelFormat.Format16bppRgb555);
-            Graphics gr = Graphics.FromImage(bitma);
-            gr.Clear(c);
+            bool isNull;
+            Bitmap bitma = new bitmap(1, 1, 16, BitConverter.GetBytes(ColortoTGXColor(c)), true).GetBitmap(out isNull);
             Color returnValue = bitma.GetPixel(0, 0);
             return returnValue;
+        }
+
+        /// <summary>
+        /// Makes an 8 bit indexed bitmap of a frame's palette indices in the given palette
+        /// </summary>
+        public static Bitmap ConvertToIndexed(gifFrameData Frame, ColorPalette Palette) {
+            Bitmap bitma = new Bitmap(Frame.Image_Width, Frame.Image_Height, PixelFormat.Format8bppIndexed);
+            bitma.Palette = Palette;
+            BitmapData bd = bitma.LockBits(new Rectangle(0, 0, bitma.Width, bitma.Height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+            for (int y = 0; y < bitma.Height; y++) {
+                System.Runtime.InteropServices.Marshal.Copy(Frame.Frame_Data, y * bitma.Width, bd.Scan0 + y * bd.Stride, bitma.Width);
+            }
+            bitma.UnlockBits(bd);
+            return bitma;
         }
 
         private static Byte GetColorIndex(ColorPalette cp, Color c) {

@@ -211,6 +211,8 @@ namespace SH_Image_Toolbox
         }
     }
 
+    public enum gifDisposalMethod { Not_Specified = 0, Do_Not_Dispose = 1, Restore_To_Background = 2, Restore_To_Previous = 3 }
+
     public struct gifGrapicControlExtention
     {
         public byte Header_Byte; //0x21

@@ -513,4 +513,5 @@ namespace SH_Image_Toolbox
             this.StreamLength = Stream_Length;
         }
     }
+    public enum TGXTokenType { PixelStream = 0, TransparentString = 1, RepeatingPixel = 2, NewLineToken = 4 }
 }
