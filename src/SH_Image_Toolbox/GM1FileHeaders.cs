@@ -153,7 +153,7 @@ namespace SH_Image_Toolbox {
         }
 
         internal byte GetColorIndex(Color c) {
-            return (byte)(Array.IndexOf(this.Colors, ColortoTGXColor(c)));
+            return (byte)(Array.IndexOf(this.Colors, Global.ColortoTGXColor(c)));
         }
 
         /// <summary>
