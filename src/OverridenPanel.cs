@@ -50,7 +50,7 @@ namespace SH_Image_Toolbox
         //--------
         public GM1Palette Palette;
         //------------
-        Color Trans_color = Properties.Settings.Default.TranspaentColor;
+        Color Trans_color = Global.DownGradeTo16BitColor(Properties.Settings.Default.TranspaentColor);
         //-------
 
         public gifFrameData[] FrameData;
@@ -101,6 +101,7 @@ namespace SH_Image_Toolbox
         public void SetImages(gifFrameData[] Images, GM1ImageHeader[] ih, int PaletteIndex)
         {
             int imagecount = Images.Length;
+            FrameData = Images;
 
             System.Drawing.Imaging.ColorPalette pal = Palette.getColorPalette(PaletteIndex);
             gifFrameDataWithHeader object_holder = new gifFrameDataWithHeader(Images, ih, pal);
@@ -147,7 +148,7 @@ namespace SH_Image_Toolbox
                     iy = ub.ImageHeader.Veritical_Offset;
             }
 
-            bmp = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format16bppRgb555);
+            bmp = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             Graphics g = Graphics.FromImage(bmp);
             g.Clear(Properties.Settings.Default.TranspaentColor);
 
@@ -210,7 +211,7 @@ namespace SH_Image_Toolbox
             }
 
 
-            bmp = bmp.Clone(new Rectangle(ix, iy, iWidth - ix, iHeight - iy), System.Drawing.Imaging.PixelFormat.Format16bppRgb555);
+            bmp = bmp.Clone(new Rectangle(ix, iy, iWidth - ix, iHeight - iy), System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 
 
             for (int i = 0; i < Images.Length; i++)
@@ -265,6 +266,20 @@ namespace SH_Image_Toolbox
             //used for indexed
         internal void ChangeColorPalette(int index)
         {
+            if (FrameData == null) return;
+            System.Drawing.Imaging.ColorPalette pal = Palette.getColorPalette(index);
+            for (int i = 0; i < FrameData.Length; i++)
+            {
+                int top = Bounds_Main[i].Bottom - FrameData[i].Image_Height;
+                for (int y = 0; y < FrameData[i].Image_Height; y++)
+                    for (int x = 0; x < FrameData[i].Image_Width; x++)
+                    {
+                        byte pixel = FrameData[i].Frame_Data[y * FrameData[i].Image_Width + x];
+                        if (pixel != 0)
+                            bmp.SetPixel(Bounds_Main[i].X + x, top + y, pal.Entries[pixel]);
+                    }
+            }
+            this.Invalidate();
         }
 
         bool PixelisPartOfTile(int x, int y)
