@@ -93,10 +93,7 @@ namespace SH_Image_Toolbox.Tests
         [Fact]
         public void PaletteGivesEachOfItsTenPalettesAndFindsEachColour()
         {
-            ushort[] entries = new ushort[2560];
-            for (int i = 0; i < entries.Length; i++)
-                entries[i] = (ushort)((i * 37 + 0x25B9) & 0x7FFF);
-            GM1Palette palette = new GM1Palette(entries);
+            GM1Palette palette = TgxTests.Palette();
             Color[] colors = palette.GetColors();
 
             for (int n = 0; n < 10; n += 9)

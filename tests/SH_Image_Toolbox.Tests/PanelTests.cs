@@ -112,10 +112,7 @@ namespace SH_Image_Toolbox.Tests
         [Fact]
         public void IndexedFramesAreShownInTheirPaletteOnAWorkerThreadAndRecoloured()
         {
-            ushort[] entries = new ushort[2560];
-            for (int i = 0; i < entries.Length; i++)
-                entries[i] = (ushort)((i * 101 + 7) & 0x7FFF);
-            GM1Palette palette = new GM1Palette(entries);
+            GM1Palette palette = TgxTests.Palette();
             Color[] colors = palette.GetColors();
             Color transparent = Color.FromArgb(1, 2, 3);
 

@@ -24,6 +24,15 @@ namespace SH_Image_Toolbox.Tests
             return bm;
         }
 
+        // ten palettes of distinct 15-bit colours, 0x25B9 among them
+        internal static GM1Palette Palette()
+        {
+            ushort[] entries = new ushort[2560];
+            for (int i = 0; i < entries.Length; i++)
+                entries[i] = (ushort)((i * 37 + 0x25B9) & 0x7FFF);
+            return new GM1Palette(entries);
+        }
+
         // the tokens of a TGX stream: type of each, with the bytes one pixel takes
         static List<TGXTokenType> Tokens(byte[] stream, int start, int pixelBytes)
         {
@@ -91,10 +100,7 @@ namespace SH_Image_Toolbox.Tests
         [Fact]
         public void IndexedPictureGivesBackItsIndicesAndThePalettesColours()
         {
-            ushort[] entries = new ushort[2560];
-            for (int i = 0; i < entries.Length; i++)
-                entries[i] = (ushort)((i * 37 + 0x25B9) & 0x7FFF);
-            GM1Palette palette = new GM1Palette(entries);
+            GM1Palette palette = TgxTests.Palette();
             Color[] colors = palette.GetColors();
             Color transparent = Color.FromArgb(1, 2, 3);
 
