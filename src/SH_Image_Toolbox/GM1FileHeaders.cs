@@ -198,8 +198,8 @@ namespace SH_Image_Toolbox {
         }
 
         public Color TGXColorByteToColor(UInt16 bc) {
-            UInt16 r = (UInt16)((UInt16)(bc << 1) >> 8);
-            UInt16 g = (UInt16)((UInt16)(bc << 6) >> 8);
+            UInt16 r = (UInt16)(((UInt16)(bc << 1) >> 8) & 0xF8);
+            UInt16 g = (UInt16)(((UInt16)(bc << 6) >> 8) & 0xF8);
             UInt16 b = (UInt16)((UInt16)(bc << 11) >> 8);
             return System.Drawing.Color.FromArgb(r, g, b);
         }
@@ -242,6 +242,7 @@ namespace SH_Image_Toolbox {
         internal ColorPalette getColorPalette(int index) {
             Bitmap sampleBitmap = new Bitmap(1, 1, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
             ColorPalette cp = sampleBitmap.Palette;
+            sampleBitmap.Dispose();
             for (int i = 0; i < 256; i++) {
                 cp.Entries[i] = TGXColorByteToColor(this.Colors[(index * 256) + i]);
             }

@@ -16,7 +16,7 @@ namespace SH_Image_Toolbox {
         public GM1Image(ref BinaryReader br, UInt32 ImageSize,GM1ImageHeader ImageHeader)
         {
             Image = new byte[ImageSize];
-            br.Read(Image, 0, (int)ImageSize);
+            if (br.Read(Image, 0, (int)ImageSize) != ImageSize) throw new EndOfStreamException();
             Image_Header = ImageHeader;
         }
 }

@@ -12,8 +12,8 @@ namespace SH_Image_Toolbox {
       }
 
       public static Color TGXColorByteToColor(UInt16 bc) {
-          UInt16 r = (UInt16)((UInt16)(bc << 1) >> 8);
-          UInt16 g = (UInt16)((UInt16)(bc << 6) >> 8);
+          UInt16 r = (UInt16)(((UInt16)(bc << 1) >> 8) & 0xF8);
+          UInt16 g = (UInt16)(((UInt16)(bc << 6) >> 8) & 0xF8);
           UInt16 b = (UInt16)((UInt16)(bc << 11) >> 8);
           return System.Drawing.Color.FromArgb(r, g, b);
       }
@@ -26,6 +26,7 @@ namespace SH_Image_Toolbox {
             bool isNull;
             Bitmap bitma = new bitmap(1, 1, 16, BitConverter.GetBytes(ColortoTGXColor(c)), true).GetBitmap(out isNull);
             Color returnValue = bitma.GetPixel(0, 0);
+            bitma.Dispose();
             return returnValue;
         }
 

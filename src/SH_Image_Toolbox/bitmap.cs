@@ -69,7 +69,7 @@ namespace SH_Image_Toolbox {
             ImageData = CorrectData(data, biWidth, biHeight, 2);
 
             if (!FlipImageCorrection) {
-                ImageData = CorrectData(ImageData, biWidth, biHeight, 0);
+                ImageData = CorrectData(ImageData, biWidth + (biWidth & 1), biHeight, 0);
             }
         }
 
@@ -121,7 +121,7 @@ namespace SH_Image_Toolbox {
 
             ImageData = CorrectData(data, FromBitmap.Width, FromBitmap.Height, 2);
             if (!FlipImageCorrection){
-                ImageData = CorrectData(ImageData, FromBitmap.Width, FromBitmap.Height, 0);
+                ImageData = CorrectData(ImageData, FromBitmap.Width + (FromBitmap.Width & 1), FromBitmap.Height, 0);
             }
             
         }
@@ -228,20 +228,21 @@ namespace SH_Image_Toolbox {
             Bitmap bmp;
             try {
                 saveToStream(ref ms);
+                ms.Position = 0;
                 bmp = new Bitmap(ms, false);
             } catch {
                 ms.Close();
                 isNull = true;
                 return new Bitmap(1,1);
             }
-            ms.Close();
-            isNull = false;
+            isNull = false;//ms stays open: the bitmap reads from it for its whole life
             return bmp;
         }
         public void ChangePixelFormat(ref Bitmap bmp, PixelFormat pf) {
             Bitmap tmp = new Bitmap(bmp.Width, bmp.Height, pf);
             Graphics gr = Graphics.FromImage(tmp);
             gr.DrawImage(bmp, 0, 0);
+            gr.Dispose();
             bmp = tmp;
         }
         /// <summary>

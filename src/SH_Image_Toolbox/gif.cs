@@ -17,6 +17,7 @@ namespace SH_Image_Toolbox {
             Bitmap returnValue = new Bitmap(1,1);
             try {
                 saveToStream(ref ms);
+                ms.Position = 0;
                 returnValue = new Bitmap(ms, false);
             } catch {
                 MessageBox.Show("Could not convert data to gif.");
@@ -68,10 +69,11 @@ namespace SH_Image_Toolbox {
                 bw.Write(extension, 0, 8);
                 bw.Write(imgArray, 789, imgArray.Length - 790);
                 if (i == Images.Length - 1) {
-                    bw.Write(0x3B);
+                    bw.Write((byte)0x3B);
                 }
                 ms.SetLength(0);
             }
+            s.Position = 0;
             return (Bitmap)Image.FromStream(s);
         }
 
@@ -85,7 +87,7 @@ namespace SH_Image_Toolbox {
             br.Write((byte)0x00);
             br.Write((byte)0x00);
 
-            Color[] _colors = new Color[256];
+            Color[] _colors = this.Color_Palette ?? new Color[256];
 
             for (int i = 0; i < 256; i++) {
                 br.Write(_colors[i].R);
@@ -103,27 +105,28 @@ namespace SH_Image_Toolbox {
 
                 MemoryStream imageStream = new MemoryStream(fr.ImageData);
                 long length = 0;
-                for (int i = 0; i < fr.ImageData.Length; i++) {
+                br.Write((byte)8);//LZW minimum code size, then the frame's LZW data in sub-blocks
+                while (imageStream.Position < fr.ImageData.Length) {
                     length = (fr.ImageData.Length - imageStream.Position);
-                    if (length > 256) {//write 256 data bytes
-                        length = 256;
+                    if (length > 255) {//write 255 data bytes
+                        length = 255;
                     }
-                    br.Write((byte)8);
+                    br.Write((byte)length);
                     for (int s = 0; s < length; s++) {
-                        br.Write(imageStream.ReadByte());
+                        br.Write((byte)imageStream.ReadByte());
                     }
                 }
-                br.Write((UInt16)0);//null block
+                br.Write((byte)0);//null block
             }
             
             br.Write((byte)0x3B);//GIF trailer
-            br.Close();
+            br.Flush();
 
         }
 
         public Color TGXColorByteToColor(UInt16 bc) {
-            UInt16 r = (UInt16)((UInt16)(bc << 1) >> 8);
-            UInt16 g = (UInt16)((UInt16)(bc << 6) >> 8);
+            UInt16 r = (UInt16)(((UInt16)(bc << 1) >> 8) & 0xF8);
+            UInt16 g = (UInt16)(((UInt16)(bc << 6) >> 8) & 0xF8);
             UInt16 b = (UInt16)((UInt16)(bc << 11) >> 8);
             return System.Drawing.Color.FromArgb(r, g, b);
         }

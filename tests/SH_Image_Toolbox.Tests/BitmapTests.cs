@@ -13,15 +13,16 @@ namespace SH_Image_Toolbox.Tests
         }
 
         [Theory]
-        [InlineData(4, 3)]
-        [InlineData(5, 3)]
-        public void SixteenBitPixelsSavedAndReadBackStayInPlace(int w, int h)
+        [InlineData(4, 3, true)]
+        [InlineData(5, 3, true)]
+        [InlineData(5, 3, false)]
+        public void SixteenBitPixelsSavedAndReadBackStayInPlace(int w, int h, bool flipCorrection)
         {
             byte[] data = new byte[w * h * 2];
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                     BitConverter.GetBytes(PixelAt(x, y)).CopyTo(data, (y * w + x) * 2);
-            bitmap bmp = new bitmap(w, h, 16, data, true);
+            bitmap bmp = new bitmap(w, h, 16, data, flipCorrection);
 
             MemoryStream file = new MemoryStream();
             bmp.save(file);
@@ -35,8 +36,10 @@ namespace SH_Image_Toolbox.Tests
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                 {
-                    Assert.Equal(PixelAt(x, y), Global.ColortoTGXColor(fromFile.GetPixel(x, y)));
-                    Assert.Equal(PixelAt(x, y), Global.ColortoTGXColor(fromStruct.GetPixel(x, y)));
+                    // without the correction the rows keep the data's order, which a BMP shows bottom up
+                    int row = flipCorrection ? y : h - 1 - y;
+                    Assert.Equal(PixelAt(x, row), Global.ColortoTGXColor(fromFile.GetPixel(x, y)));
+                    Assert.Equal(PixelAt(x, row), Global.ColortoTGXColor(fromStruct.GetPixel(x, y)));
                 }
         }
 
@@ -49,10 +52,14 @@ namespace SH_Image_Toolbox.Tests
 
             bool isNull;
             Bitmap back = new bitmap(picture, true).GetBitmap(out isNull);
+            Bitmap upsideDown = new bitmap(picture, false).GetBitmap(out isNull);
 
             Assert.False(isNull);
             for (int i = 0; i < 6; i++)
+            {
                 Assert.Equal(Global.DownGradeTo16BitColor(picture.GetPixel(i % 3, i / 3)).ToArgb(), back.GetPixel(i % 3, i / 3).ToArgb());
+                Assert.Equal(Global.DownGradeTo16BitColor(picture.GetPixel(i % 3, i / 3)).ToArgb(), upsideDown.GetPixel(i % 3, 1 - i / 3).ToArgb());
+            }
         }
 
         [Fact]

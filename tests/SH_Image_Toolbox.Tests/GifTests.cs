@@ -1,18 +1,25 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SH_Image_Toolbox.Tests
 {
     public class GifTests
     {
-        [Fact]
-        public void TwoFramesWrittenAsACallerDoesOpenWithThePalettesColours()
+        static Color[] Colors()
         {
             Color[] colors = new Color[256];
             for (int i = 0; i < 256; i++)
                 colors[i] = Color.FromArgb(i, (i * 7) & 255, 255 - i);
+            return colors;
+        }
+
+        [Fact]
+        public void TwoFramesWrittenAsACallerDoesOpenWithThePalettesColours()
+        {
+            Color[] colors = Colors();
             ushort w = 80, h = 70;
             byte[] first = new byte[w * h];
             byte[] second = new byte[w * h];
@@ -40,6 +47,22 @@ namespace SH_Image_Toolbox.Tests
                 for (int i = 0; i < frames[f].Length; i++)
                     Assert.Equal(colors[frames[f][i]].ToArgb(), opened.GetPixel(i % w, i / w).ToArgb());
             }
+        }
+
+        [Fact]
+        public void OldGifWriterGivesABitmapOfItsFrameInItsPalette()
+        {
+            gifOld old = new gifOld();
+            old.ImageSize = new Size(2, 2);
+            old.Color_Palette = Colors();
+            // the LZW codes of the indices 1, 2, 3, 4 in 9 bits: clear (256), 1, 2, 3, 4, end (257)
+            old.Frames = new[] { new gifFrame(new byte[] { 0x00, 0x03, 0x08, 0x18, 0x40, 0x20, 0x20 }) };
+
+            Task<Bitmap> opening = Task.Run(() => old.getBitmap());
+            Assert.True(opening.Wait(10000), "getBitmap did not return");
+            Assert.Equal(new Size(2, 2), opening.Result.Size);
+            for (int i = 0; i < 4; i++)
+                Assert.Equal(old.Color_Palette[i + 1].ToArgb(), opening.Result.GetPixel(i % 2, i / 2).ToArgb());
         }
     }
 }

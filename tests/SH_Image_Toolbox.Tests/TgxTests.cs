@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SH_Image_Toolbox.Tests
@@ -130,6 +131,27 @@ namespace SH_Image_Toolbox.Tests
                 Color expected = indices[i] == 0 ? Global.DownGradeTo16BitColor(Properties.Settings.Default.TranspaentColor) : Global.DownGradeTo16BitColor(colors[256 + indices[i]]);
                 Assert.Equal(expected.ToArgb(), bm.GetPixel(i % 11, i / 11).ToArgb());
             }
+        }
+
+        [Fact]
+        public void IndexedRowWithMoreThan255TransparentPixelsBeforeItsEndIsEncoded()
+        {
+            GM1Palette palette = TgxTests.Palette();
+            Color transparent = Color.FromArgb(1, 2, 3);
+            byte[] indices = new byte[300];
+            indices[299] = 5;
+            Bitmap picture = new Bitmap(300, 1);
+            for (int x = 0; x < 300; x++)
+                picture.SetPixel(x, 0, indices[x] == 0 ? transparent : palette.GetColors()[256 + indices[x]]);
+
+            MemoryStream ms = new MemoryStream();
+            Task encode = Task.Run(() => new TGXFile().EncodeIndexed(ref ms, picture, palette, transparent));
+            Assert.True(encode.Wait(10000), "EncodeIndexed did not finish");
+
+            gifFrameData frame;
+            MemoryStream read = new MemoryStream(ms.ToArray());
+            new TGXFile().DecodeIndexed(ref read, (int)read.Length, picture.Size, palette, out frame);
+            Assert.Equal(indices, frame.Frame_Data);
         }
     }
 }

@@ -435,7 +435,7 @@ namespace SH_Image_Toolbox
             Color TempColor = bm.GetPixel(x, y);
             if (TempColor == Transparent_Color)
             {
-                byte j = 1;
+                int j = 1;
                 while (x + j < bm.Width && bm.GetPixel(x + j, y) == Transparent_Color)
                 {
                     j++;
@@ -454,7 +454,7 @@ namespace SH_Image_Toolbox
                 {
                     j++;
                 }
-                si.StreamLength = j;
+                si.StreamLength = (byte)j;
             }
             else
             {
