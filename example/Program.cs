@@ -30,7 +30,7 @@ namespace SH_Image_Toolbox.Example
             }
             else
             {
-                tgx.Encode(ref ms, new Bitmap(input), true);
+                using (Bitmap picture = new Bitmap(input)) tgx.Encode(ref ms, picture, true);
                 string tgxFile = Path.ChangeExtension(input, ".tgx");
                 File.WriteAllBytes(tgxFile, ms.ToArray());
                 Console.WriteLine("wrote " + tgxFile);

@@ -126,6 +126,8 @@ namespace SH_Image_Toolbox
             }
 
             //set height and width
+            iHeight = 0;
+            iWidth = 0;
             foreach (bitmapWithHeader BWH in Images)
             {
                 bitmapWithHeader ub = BWH;
@@ -151,6 +153,7 @@ namespace SH_Image_Toolbox
             bmp = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             Graphics g = Graphics.FromImage(bmp);
             g.Clear(Properties.Settings.Default.TranspaentColor);
+            g.Dispose();
 
             for (int i = 0; i < BM.Length; i++)
             {
@@ -211,7 +214,14 @@ namespace SH_Image_Toolbox
             }
 
 
+            Bitmap composed = bmp;
             bmp = bmp.Clone(new Rectangle(ix, iy, iWidth - ix, iHeight - iy), System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+            composed.Dispose();
+            for (int i = 0; i < Images.Length; i++)
+            {
+                BM[i].Dispose();
+                BMtile[i].Dispose();
+            }
 
 
             for (int i = 0; i < Images.Length; i++)
@@ -346,7 +356,7 @@ namespace SH_Image_Toolbox
 
             if (Selected)
             {
-                e.Graphics.DrawRectangle(new Pen(Color.Red, 2f), new Rectangle(new Point(1, 1), new Size(this.Size.Width - 2, this.Height - 2)));
+                using (Pen selectedPen = new Pen(Color.Red, 2f)) e.Graphics.DrawRectangle(selectedPen, new Rectangle(new Point(1, 1), new Size(this.Size.Width - 2, this.Height - 2)));
             }           
 
             if (DrawMainBounds)
@@ -365,10 +375,10 @@ namespace SH_Image_Toolbox
                 if (SelectedPart != -1)
                 {
                     e.Graphics.DrawRectangle(Pens.Red, Bounds_Main[SelectedPart]);
-                    e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(126, Color.Red)), Bounds_Main[SelectedPart]);
+                    using (SolidBrush partBrush = new SolidBrush(Color.FromArgb(126, Color.Red))) e.Graphics.FillRectangle(partBrush, Bounds_Main[SelectedPart]);
 
                     e.Graphics.DrawRectangle(Pens.Blue, Bounds_Tile[SelectedPart]);
-                    e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(126, Color.Blue)), Bounds_Tile[SelectedPart]);
+                    using (SolidBrush tileBrush = new SolidBrush(Color.FromArgb(126, Color.Blue))) e.Graphics.FillRectangle(tileBrush, Bounds_Tile[SelectedPart]);
                 }
         }
         protected override void OnMouseClick(MouseEventArgs e)

@@ -67,11 +67,11 @@ namespace SH_Image_Toolbox
             this.ItemViewer_Shown = br.ReadBoolean();
             this.Advertisment_Shown = br.ReadBoolean();
             this.TagEditor_Shown = br.ReadBoolean();
-            this.CommonFiles_Point = new Point(br.ReadUInt16(), br.ReadUInt16());
-            this.ItemViewer_Point = new Point(br.ReadUInt16(), br.ReadUInt16());
-            this.Advertisment_Point = new Point(br.ReadUInt16(), br.ReadUInt16());
-            this.TagEditor_Point = new Point(br.ReadUInt16(), br.ReadUInt16());
-            this.Main_Point = new Point(br.ReadUInt16(), br.ReadUInt16());
+            this.CommonFiles_Point = new Point(br.ReadInt16(), br.ReadInt16());
+            this.ItemViewer_Point = new Point(br.ReadInt16(), br.ReadInt16());
+            this.Advertisment_Point = new Point(br.ReadInt16(), br.ReadInt16());
+            this.TagEditor_Point = new Point(br.ReadInt16(), br.ReadInt16());
+            this.Main_Point = new Point(br.ReadInt16(), br.ReadInt16());
             this.CommonFiles_Size = new Size(br.ReadUInt16(), br.ReadUInt16());
             this.ItemViewer_Size = new Size(br.ReadUInt16(), br.ReadUInt16());
             this.Advertisment_Size = new Size(br.ReadUInt16(), br.ReadUInt16());

@@ -34,7 +34,7 @@ namespace SH_Image_Toolbox
             MemoryStream ms = new MemoryStream(Data);
             BinaryReader br = new BinaryReader(ms);
 
-            if (br.ReadString() != TableID) { MessageBox.Show("Could not read update file. Please check the homepage or stronghold heaven for more information", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
+            if (br.ReadString() != TableID) { MessageBox.Show("Could not read update file. Please check the homepage or stronghold heaven for more information", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); this = new VersionTableV1(); return; }
             HandelDownloadInApp = br.ReadBoolean();
             BuildTime = new DateTime(br.ReadUInt16(), br.ReadByte(), br.ReadByte());
             BuildVersion = new Version((int)br.ReadByte(), (int)br.ReadByte(), (int)br.ReadByte(), (int)br.ReadByte());

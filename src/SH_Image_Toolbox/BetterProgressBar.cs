@@ -129,6 +129,8 @@ namespace SH_Image_Toolbox
             e.Graphics.FillRectangle(b_Progress_Top, Prog_Top);
             e.Graphics.FillRectangle(b_Progress_Middle, Prog_Middle);
             e.Graphics.FillRectangle(b_Progress_Bottom, Prog_Bottom);
+            b_Back.Dispose();
+            b_Progress_Middle.Dispose();
 
             Rectangle Text_Size = new Rectangle(new Point(), e.Graphics.MeasureString(GetLabelString(),Font).ToSize());
 
@@ -142,7 +144,7 @@ namespace SH_Image_Toolbox
                     (int)((double)rowHeight / 2d - Text_Size.Height / 2d - (double)Blur_Amount / 2d)));
             }
 
-            e.Graphics.DrawRectangle(new Pen(b_Border), rect);
+            using (Pen p_Border = new Pen(b_Border)) e.Graphics.DrawRectangle(p_Border, rect);
         }
 
         #endregion
@@ -157,7 +159,8 @@ namespace SH_Image_Toolbox
 
                 SolidBrush b1 = new SolidBrush(Color.FromArgb(Blur_Alpha, Blur_Color.R, Blur_Color.G, Blur_Color.B));
 
-                Size Text_Size = Graphics.FromImage(new Bitmap(1, 1)).MeasureString(val, Font).ToSize();
+                Size Text_Size;
+                using (Bitmap measureImage = new Bitmap(1, 1)) using (Graphics measure = Graphics.FromImage(measureImage)) Text_Size = measure.MeasureString(val, Font).ToSize();
 
                 Image image1 = new Bitmap(Width / Blur_Amount, Height / Blur_Amount);
                 Graphics r1 = Graphics.FromImage(image1);
@@ -170,8 +173,8 @@ namespace SH_Image_Toolbox
                 r1.Transform = myMatrix;
                 GraphicsPath myPath = new GraphicsPath();
                 myPath.AddString(val, Font.FontFamily, 0, Font.Size, new Point(Blur_Amount, Blur_Amount), StringFormat.GenericDefault);
-                r1.DrawPath(new Pen(Color.FromArgb(Blur_Alpha, Blur_Color)), myPath);
-                r1.FillPath(new SolidBrush(Color.FromArgb(Blur_Alpha, Blur_Color)), myPath);
+                using (Pen p1 = new Pen(Color.FromArgb(Blur_Alpha, Blur_Color))) r1.DrawPath(p1, myPath);
+                r1.FillPath(b1, myPath);
 
                 r1.Dispose();
 
@@ -183,10 +186,15 @@ namespace SH_Image_Toolbox
 
                 r2.DrawImage(image1, ClientRectangle, 0, 0, image1.Width, image1.Height, GraphicsUnit.Pixel);
                 r2.FillPath(b_Text, myPath);
-                r2.FillPath(new SolidBrush(Color.FromArgb(128, b_Text.Color)), myPath);
+                using (SolidBrush b2 = new SolidBrush(Color.FromArgb(128, b_Text.Color))) r2.FillPath(b2, myPath);
 
                 r2.Dispose();
+                image1.Dispose();
+                myPath.Dispose();
+                myMatrix.Dispose();
+                b1.Dispose();
 
+                if (TextHalo != null) TextHalo.Dispose();
                 TextHalo = image2;
             }
             catch

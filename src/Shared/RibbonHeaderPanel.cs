@@ -37,6 +37,8 @@ namespace SH_Image_Toolbox
             b_Bot = new LinearGradientBrush(new Point(0, p_Break), new Point(0, r_Bot.Height + p_Break), c3, c4);
             e.Graphics.FillRectangle(b_Bot, r_Bot);
             e.Graphics.FillRectangle(b_Top, r_Top);
+            b_Top.Dispose();
+            b_Bot.Dispose();
             if (DrawBoarder)
             {
                 e.Graphics.DrawArc(p_Border, new Rectangle(new Point(Boder_Pad, Boder_Pad), new Size(10, 10)), 180, 90);

@@ -89,8 +89,8 @@ namespace SH_Image_Toolbox
                 default:
                     break;
             }
-            e.Graphics.DrawString(_text, Font, new SolidBrush(ForeColor), pos);
-            e.Graphics.DrawLine(new Pen(_BaseLineColor), 0, Height - 1, Width - 1, Height - 1);
+            using (SolidBrush textBrush = new SolidBrush(ForeColor)) e.Graphics.DrawString(_text, Font, textBrush, pos);
+            using (Pen baseLinePen = new Pen(_BaseLineColor)) e.Graphics.DrawLine(baseLinePen, 0, Height - 1, Width - 1, Height - 1);
         }
     }
 }

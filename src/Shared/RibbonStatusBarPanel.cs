@@ -21,6 +21,8 @@ namespace SH_Image_Toolbox
             b_Bot = new LinearGradientBrush(new Point(0, p_Break), new Point(0, r_Bot.Height + p_Break), c3, c4);
             e.Graphics.FillRectangle(b_Bot, r_Bot);
             e.Graphics.FillRectangle(b_Top, r_Top);
+            b_Top.Dispose();
+            b_Bot.Dispose();
             e.Graphics.DrawLine(p_Top1, new Point(0, 0), new Point(Width, 0));
             e.Graphics.DrawLine(p_Top2, new Point(0, 1), new Point(Width, 1));
             e.Graphics.DrawLine(p_Bottom1, new Point(0, Height - 2), new Point(Width, Height - 2));

@@ -24,7 +24,7 @@ namespace SH_Image_Toolbox.Tests
             frm_ItemViewer itemViewer = new frm_ItemViewer();
             frm_Main main = new frm_Main();
             Frm_AdWindow ad = new Frm_AdWindow();
-            Place(commonFiles, 10, 20, 300, 200, FormWindowState.Normal);
+            Place(commonFiles, -1200, -20, 300, 200, FormWindowState.Normal); // on a monitor left of and above the primary
             Place(tagEditor, 30, 40, 310, 210, FormWindowState.Minimized);
             Place(itemViewer, 50, 60, 320, 220, FormWindowState.Normal);
             Place(main, 70, 80, 640, 480, FormWindowState.Normal);
