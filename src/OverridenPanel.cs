@@ -217,15 +217,12 @@ namespace SH_Image_Toolbox
             Bitmap composed = bmp;
             bmp = bmp.Clone(new Rectangle(ix, iy, iWidth - ix, iHeight - iy), System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             composed.Dispose();
+
+
             for (int i = 0; i < Images.Length; i++)
             {
                 BM[i].Dispose();
                 BMtile[i].Dispose();
-            }
-
-
-            for (int i = 0; i < Images.Length; i++)
-            {
                 Bounds_Main[i].X -= ix;
                 Bounds_Main[i].Y -= iy;
                 Bounds_Tile[i].X -= ix;
