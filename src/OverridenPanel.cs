@@ -262,7 +262,7 @@ namespace SH_Image_Toolbox
             for (int i = 0; i < ret.Length; i++)
             {
                 ret[i] = new bitmapWithHeader(new bitmap((Global.ConvertToIndexed(thedata.ImageFrame[i], thedata.Palette)), true), thedata.ImageHeader[i], i);
-                if (UpdateProgress != null) UpdateProgress((int)i, ret.Length, "% of Image Converted to Gif.");
+                if (UpdateProgress != null) UpdateProgress(i, ret.Length, "% of Image Converted to Gif.");
             }
                 
             //set images

@@ -37,7 +37,7 @@ namespace SH_Image_Toolbox
             if (br.ReadString() != TableID) { MessageBox.Show("Could not read update file. Please check the homepage or stronghold heaven for more information", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error); this = new VersionTableV1(); return; }
             HandelDownloadInApp = br.ReadBoolean();
             BuildTime = new DateTime(br.ReadUInt16(), br.ReadByte(), br.ReadByte());
-            BuildVersion = new Version((int)br.ReadByte(), (int)br.ReadByte(), (int)br.ReadByte(), (int)br.ReadByte());
+            BuildVersion = new Version(br.ReadByte(), br.ReadByte(), br.ReadByte(), br.ReadByte());
             BuildSize = br.ReadInt64();
             BuildDownloadLoacation = br.ReadString();
             BuildUpdateDisription = br.ReadString();

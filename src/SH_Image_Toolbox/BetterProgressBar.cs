@@ -115,7 +115,7 @@ namespace SH_Image_Toolbox
             b_Back = new LinearGradientBrush(new Point(), new Point(0, Height), Color.FromArgb(179, 208, 245), Color.White);
             e.Graphics.FillRectangle(b_Back, rect);
 
-            int ProgressWidth = (int)((double)Value / (double)Maximum * (double)Width);
+            int ProgressWidth = (int)((double)Value / Maximum * Width);
 
             int Point1 = (int)(rowHeight * 0.3);
             int Point2 = (int)(rowHeight * 0.78);
@@ -140,8 +140,8 @@ namespace SH_Image_Toolbox
             if (TextHalo != null)
             {
                 e.Graphics.DrawImageUnscaled(TextHalo, new Point(
-                    (int)((double)Width / 2d - Text_Size.Width / 2d - (double)Blur_Amount / 2d),
-                    (int)((double)rowHeight / 2d - Text_Size.Height / 2d - (double)Blur_Amount / 2d)));
+                    (int)(Width / 2d - Text_Size.Width / 2d - Blur_Amount / 2d),
+                    (int)(rowHeight / 2d - Text_Size.Height / 2d - Blur_Amount / 2d)));
             }
 
             using (Pen p_Border = new Pen(b_Border)) e.Graphics.DrawRectangle(p_Border, rect);
@@ -168,7 +168,7 @@ namespace SH_Image_Toolbox
                 r1.InterpolationMode = InterpolationMode.HighQualityBilinear;
                 r1.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
 
-                Matrix myMatrix = new Matrix(1f / (float)Blur_Amount, 0.0f, 0.0f, 1f / (float)Blur_Amount, -(1f / (float)Blur_Amount), -(1f / (float)Blur_Amount));
+                Matrix myMatrix = new Matrix(1f / Blur_Amount, 0.0f, 0.0f, 1f / Blur_Amount, -(1f / Blur_Amount), -(1f / Blur_Amount));
 
                 r1.Transform = myMatrix;
                 GraphicsPath myPath = new GraphicsPath();
@@ -212,14 +212,14 @@ namespace SH_Image_Toolbox
         {
             if (Progress_Bar_Label_DrawMode == TextDrawMode.Perentage)
             {
-                Double perc = Convert.ToDouble((double)Value / (double)Maximum);
+                Double perc = (double)Value / Maximum;
                 return perc.ToString("##0.0%");
             }
             else if (Progress_Bar_Label_DrawMode == TextDrawMode.Text)
             {
                 if (_ReplacePrecentSignWithPercentage)
                 {
-                    Double perc = Convert.ToDouble((double)Value / (double)Maximum);
+                    Double perc = (double)Value / Maximum;
                     return Progress_Bar_Label.Replace("%",perc.ToString("##0.0%"));
                 }
                 else

@@ -181,9 +181,9 @@ namespace SH_Image_Toolbox {
 
         public UInt16 ColortoTGXColor(Color color) {
             Byte r, g, b;
-            r = Convert.ToByte((Convert.ToDouble((Convert.ToDouble(color.R) / (double)255.0)) * (double)(31.0)));
-            g = Convert.ToByte(Convert.ToDouble(Convert.ToDouble(color.G) / (double)255.0) * (double)(31.0));
-            b = Convert.ToByte(Convert.ToDouble(Convert.ToDouble(color.B) / (double)255) * (double)(31.0));
+            r = Convert.ToByte(Convert.ToDouble(color.R) / 255.0 * 31.0);
+            g = Convert.ToByte(Convert.ToDouble(color.G) / 255.0 * 31.0);
+            b = Convert.ToByte(Convert.ToDouble(color.B) / 255.0 * 31.0);
 
             UInt16 returnValue = 0;
             returnValue += (UInt16)(r << 10);

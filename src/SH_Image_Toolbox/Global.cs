@@ -49,7 +49,7 @@ namespace SH_Image_Toolbox {
             if (returnValue >0 && returnValue < 256) {
                 return (byte)returnValue;
             } else {
-                return (byte)0;
+                return 0;
             }
 
         }

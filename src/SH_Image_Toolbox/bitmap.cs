@@ -131,9 +131,9 @@ namespace SH_Image_Toolbox {
         /// <param name="color"></param>
         /// <returns></returns>
         ushort Color32To16(Color color) {
-            int R = (((int)color.R) >> 3) << 10;
-            int G = (((int)color.G) >> 3) << 5;
-            int B = (((int)color.B) >> 3);
+            int R = (color.R >> 3) << 10;
+            int G = (color.G >> 3) << 5;
+            int B = (color.B >> 3);
             return (ushort)(R + G + B);
         }
         /// <summary>

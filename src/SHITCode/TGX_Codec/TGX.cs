@@ -392,7 +392,7 @@ namespace SH_Image_Toolbox
         }
         public TGXTokenInfo GetPixelHeader(byte b)
         {
-            return new TGXTokenInfo((TGXTokenType)(b >> 5), (byte)(((byte)(b << (byte)3)) >> 3));
+            return new TGXTokenInfo((TGXTokenType)(b >> 5), (byte)(((byte)(b << 3)) >> 3));
         }
         //-------
         TGXTokenInfo GetStreamInfo(Bitmap bm, int x, int y)
