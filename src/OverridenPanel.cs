@@ -100,7 +100,6 @@ namespace SH_Image_Toolbox
         /// </summary>
         public void SetImages(gifFrameData[] Images, GM1ImageHeader[] ih, int PaletteIndex)
         {
-            int imagecount = Images.Length;
             FrameData = Images;
 
             System.Drawing.Imaging.ColorPalette pal = Palette.getColorPalette(PaletteIndex);
@@ -130,12 +129,11 @@ namespace SH_Image_Toolbox
             iWidth = 0;
             foreach (bitmapWithHeader BWH in Images)
             {
-                bitmapWithHeader ub = BWH;
-                if (ub.ImageHeader.Veritical_Offset + ub.ImageHeader.Image_Height > iHeight)
-                    iHeight = ub.ImageHeader.Veritical_Offset + ub.ImageHeader.Image_Height;
+                if (BWH.ImageHeader.Veritical_Offset + BWH.ImageHeader.Image_Height > iHeight)
+                    iHeight = BWH.ImageHeader.Veritical_Offset + BWH.ImageHeader.Image_Height;
 
-                if (ub.ImageHeader.Horizontal_Offset + ub.ImageHeader.Image_Width > iWidth)
-                    iWidth = ub.ImageHeader.Horizontal_Offset + ub.ImageHeader.Image_Width;
+                if (BWH.ImageHeader.Horizontal_Offset + BWH.ImageHeader.Image_Width > iWidth)
+                    iWidth = BWH.ImageHeader.Horizontal_Offset + BWH.ImageHeader.Image_Width;
             }
 
             //min height for trans
@@ -143,11 +141,10 @@ namespace SH_Image_Toolbox
             ix = iWidth;
             foreach (bitmapWithHeader BWH in Images)
             {
-                bitmapWithHeader ub = BWH;
-                if (ub.ImageHeader.Horizontal_Offset + ub.ImageHeader.Horizontal_Start_Offset < ix)
-                    ix = ub.ImageHeader.Horizontal_Offset + ub.ImageHeader.Horizontal_Start_Offset;
-                if (ub.ImageHeader.Veritical_Offset < iy)
-                    iy = ub.ImageHeader.Veritical_Offset;
+                if (BWH.ImageHeader.Horizontal_Offset + BWH.ImageHeader.Horizontal_Start_Offset < ix)
+                    ix = BWH.ImageHeader.Horizontal_Offset + BWH.ImageHeader.Horizontal_Start_Offset;
+                if (BWH.ImageHeader.Veritical_Offset < iy)
+                    iy = BWH.ImageHeader.Veritical_Offset;
             }
 
             bmp = new Bitmap(iWidth, iHeight, System.Drawing.Imaging.PixelFormat.Format32bppRgb);

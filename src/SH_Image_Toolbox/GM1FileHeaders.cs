@@ -189,12 +189,7 @@ namespace SH_Image_Toolbox {
             returnValue += (UInt16)(r << 10);
             returnValue += (UInt16)(g << 5);
             returnValue += (UInt16)b;
-
-            Byte[] itemp1 = BitConverter.GetBytes(returnValue);
-            Byte[] itemp = new Byte[2];
-            itemp[0] = itemp1[0];
-            itemp[1] = itemp1[1];
-            return BitConverter.ToUInt16(itemp, 0);
+            return returnValue;
         }
 
         public Color TGXColorByteToColor(UInt16 bc) {

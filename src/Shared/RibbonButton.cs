@@ -88,7 +88,6 @@ namespace SH_Image_Toolbox
             e.Graphics.CompositingQuality = CompositingQuality.HighQuality;
             if (_MouseOver & !_MouseDown)
             {
-                GraphicsPath title = new GraphicsPath(FillMode.Alternate);
                 //Back--------------------------------------------
                 int w = Width - 1;
                 int h = Height - 1;
@@ -108,7 +107,6 @@ namespace SH_Image_Toolbox
             }
             if (_MouseOver & _MouseDown)
             {
-                GraphicsPath title = new GraphicsPath(FillMode.Alternate);
                 //Back--------------------------------------------
                 int w = Width - 1;
                 int h = Height - 1;

@@ -62,10 +62,6 @@ namespace SH_Image_Toolbox
                     StreamToTGX.Write(Convert.ToByte("80", 16));
                     yy += 1;
                 }
-
-                decimal Percent = Convert.ToDecimal(
-                    Convert.ToDouble(Convert.ToDouble(bm.Width * yy + xx) / Convert.ToDouble(bm.Width * bm.Height)) * 100
-                    );
             }
         }
         public void EncodeIndexed(ref MemoryStream WriteTo, Bitmap bm, GM1Palette gM1Palette, Color Transparent_Color)
