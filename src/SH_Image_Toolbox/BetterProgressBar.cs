@@ -120,7 +120,7 @@ namespace SH_Image_Toolbox
             int Point1 = (int)(rowHeight * 0.3);
             int Point2 = (int)(rowHeight * 0.78);
 
-            b_Progress_Middle = new LinearGradientBrush(new Point(0, (int)(rowHeight * 0.3)), new Point(0, (int)(rowHeight * 0.78)), Color.FromArgb(75, 137, 219), Color.FromArgb(95, 152, 222));
+            b_Progress_Middle = new LinearGradientBrush(new Point(0, Point1), new Point(0, Point2), Color.FromArgb(75, 137, 219), Color.FromArgb(95, 152, 222));
 
             Rectangle Prog_Top = new Rectangle(0, 0, ProgressWidth, Point1);
             Rectangle Prog_Middle = new Rectangle(0, Point1, ProgressWidth, Point2 - Point1);
