@@ -400,7 +400,7 @@ namespace SH_Image_Toolbox
                     {
                         SelectedPart = i;
                         SelectedFileIndex = bitmapWithHeaders[i].File_Index;
-                        goto a;
+                        goto partFound;
                     }
                     i++;
                 }
@@ -413,13 +413,13 @@ namespace SH_Image_Toolbox
                     {
                         SelectedPart = i;
                         SelectedFileIndex = bitmapWithHeaders[i].File_Index;
-                        goto a;
+                        goto partFound;
                     }
                     i++;
                 }
                 return;
 
-                a:
+                partFound:
                 if(OldSelectedPart != SelectedPart)
                     PartSelectedChanged(this, e);
                 

@@ -163,17 +163,17 @@ namespace SH_Image_Toolbox
 
         byte[] ByteToBinary(byte b)
         {
-            char[] A = Convert.ToString(b, 2).PadLeft(8, '0').ToCharArray();
-            byte[] B = new byte[8];
-            B[0] = Convert.ToByte(A[0].ToString());
-            B[1] = Convert.ToByte(A[1].ToString());
-            B[2] = Convert.ToByte(A[2].ToString());
-            B[3] = Convert.ToByte(A[3].ToString());
-            B[4] = Convert.ToByte(A[4].ToString());
-            B[5] = Convert.ToByte(A[5].ToString());
-            B[6] = Convert.ToByte(A[6].ToString());
-            B[7] = Convert.ToByte(A[7].ToString());
-            return B;
+            char[] buffer = Convert.ToString(b, 2).PadLeft(8, '0').ToCharArray();
+            byte[] returnValue = new byte[8];
+            returnValue[0] = Convert.ToByte(buffer[0].ToString());
+            returnValue[1] = Convert.ToByte(buffer[1].ToString());
+            returnValue[2] = Convert.ToByte(buffer[2].ToString());
+            returnValue[3] = Convert.ToByte(buffer[3].ToString());
+            returnValue[4] = Convert.ToByte(buffer[4].ToString());
+            returnValue[5] = Convert.ToByte(buffer[5].ToString());
+            returnValue[6] = Convert.ToByte(buffer[6].ToString());
+            returnValue[7] = Convert.ToByte(buffer[7].ToString());
+            return returnValue;
         }
 
         byte BitsToByte(byte[] buffer)
