@@ -193,10 +193,7 @@ namespace SH_Image_Toolbox {
         }
 
         public Color TGXColorByteToColor(UInt16 bc) {
-            UInt16 r = (UInt16)(((UInt16)(bc << 1) >> 8) & 0xF8);
-            UInt16 g = (UInt16)(((UInt16)(bc << 6) >> 8) & 0xF8);
-            UInt16 b = (UInt16)((UInt16)(bc << 11) >> 8);
-            return System.Drawing.Color.FromArgb(r, g, b);
+            return Global.TGXColorByteToColor(bc);
         }
 
         private String BitsToString(Byte[] buffer)

@@ -116,10 +116,7 @@ namespace SH_Image_Toolbox
 
         public Color TGXColorByteToColor(UInt16 bc)
         {
-            UInt16 partR = (ushort)(((ushort)(bc << 1) >> 8) & 0xF8);
-            UInt16 partG = (ushort)(((ushort)(bc << 6) >> 8) & 0xF8);
-            UInt16 partB = (ushort)((ushort)(bc << 11) >> 8);
-            return Color.FromArgb(partR, partG, partB);
+            return Global.TGXColorByteToColor(bc);
         }
 
         public void Write(ref MemoryStream ms)
